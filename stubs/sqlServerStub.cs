@@ -115,7 +115,7 @@ class sqlServerStub
             w.Write((ushort)r.FieldCount);
             for (int i = 0; i < r.FieldCount; i++)
             {
-                //user type 0，flags 1，NVARCHAR(8000)，排序规则 Latin1_General_CI_AS
+                //user type 0，flags 1，NVARCHAR(8000)，排序规则 SQL_Latin1_General_CP1_CI_AS
                 w.Write(new byte[] { 0, 0, 0, 0, 1, 0, 0xE7, 0x40, 0x1F, 0x09, 0x04, 0xD0, 0, 0x34 });
                 w.Write((byte)r.GetName(i).Length);
                 w.Write(Encoding.Unicode.GetBytes(r.GetName(i)));
