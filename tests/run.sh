@@ -49,6 +49,8 @@ post Button2
 check "no file" '你还没有选择文件'
 post Button3 -F "FileUpload3=@$TMP/a.png;type=text/plain;filename=x.txt"
 check "not an image" '文件格式不正确！'
+post Button3 -F "FileUpload3=@$TMP/a.png;type=image/png;filename=x.aspx"
+check "not an image" '文件格式不正确！'
 PAGE=$(curl -s $URL)
 check "not an image" 'id="Image3" src="/images/loginCarousel/c.png"'
 post Button6

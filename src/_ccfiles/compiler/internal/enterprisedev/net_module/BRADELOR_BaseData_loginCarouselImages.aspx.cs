@@ -114,7 +114,8 @@ public partial class BRADELOR_BaseData_loginCarouselImages : System.Web.UI.Page
             if (f1.HasFile)
             {
                 string qz = f1.PostedFile.ContentType.ToLower();
-                if (qz.Contains("image"))
+                string ext = Path.GetExtension(f1.FileName).ToLower();
+                if (qz.Contains("image") && new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(ext))
                 {
                     string str = Server.MapPath("/images/loginCarousel");
                     string topFileName = f1.FileName;
