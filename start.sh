@@ -2,7 +2,7 @@
 # 启动站点：编译，起 SQL Server 替身、fastcgi-mono-server4 和前面的 nginx，直到被停止
 # 可从外面设：PORT（网页）、FCGI_PORT、DB（SQLite 文件）；替身的端口取自 web.config
 cd "$(dirname "$0")"
-SITE=$PWD/src/_ccfiles/compiler/internal/enterprisedev/net_module
+SITE=$PWD/src
 PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-9000}
 DB=${DB:-$PWD/sysbase.db}

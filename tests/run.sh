@@ -1,7 +1,7 @@
 #!/bin/bash
 # 编译站点，然后在测试自己的端口上用新的 SQLite 文件和图片目录起站点，用 curl 测页面的三个功能
 cd "$(dirname "$0")/.."
-SITE=src/_ccfiles/compiler/internal/enterprisedev/net_module
+SITE=src
 dotnet build -v q $SITE || exit 1
 IMAGES=$SITE/images/loginCarousel
 TMP=$(mktemp -d)
