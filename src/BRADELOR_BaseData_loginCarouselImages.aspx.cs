@@ -113,35 +113,35 @@ public partial class BRADELOR_BaseData_loginCarouselImages : System.Web.UI.Page
 
             if (f1.HasFile)
             {
-                string qz = f1.PostedFile.ContentType.ToLower();
+                string contentType = f1.PostedFile.ContentType.ToLower();
                 string ext = Path.GetExtension(f1.FileName).ToLower();
-                if (qz.Contains("image") && new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(ext))
+                if (contentType.Contains("image") && new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(ext))
                 {
-                    string str = Server.MapPath("/images/loginCarousel");
-                    string topFileName = f1.FileName;
-                    if (!Directory.Exists(str))
+                    string imgFolder = Server.MapPath("/images/loginCarousel");
+                    string fileName = f1.FileName;
+                    if (!Directory.Exists(imgFolder))
                     {
                         //创建文件夹
-                        Directory.CreateDirectory(str);
+                        Directory.CreateDirectory(imgFolder);
                     }
 
                     try
                     {
                         //保存文件
-                        f1.SaveAs(str + "//" + topFileName);
+                        f1.SaveAs(imgFolder + "//" + fileName);
 
                         //显示上传的图片
                         Object o2 = Page.FindControl(sImage);
                         if (o2 != null)
                         {
                             Image img1 = o2 as Image;
-                            img1.ImageUrl = "/images/loginCarousel/" + topFileName;
+                            img1.ImageUrl = "/images/loginCarousel/" + fileName;
                         }
 
                         //修改数据表中的路径
                         sqlHelper sqhelper = new sqlHelper(
                             System.Configuration.ConfigurationManager.ConnectionStrings["SysBase"].ConnectionString);
-                        string sql1 = "update SysParam set " + sLoginImage + "='" + topFileName.Replace("'", "''") + "'";
+                        string sql1 = "update SysParam set " + sLoginImage + "='" + fileName.Replace("'", "''") + "'";
                         sqhelper.commExec(sql1);
 
                     }
@@ -210,11 +210,11 @@ public partial class BRADELOR_BaseData_loginCarouselImages : System.Web.UI.Page
             if (imgName != "")
             {
                 //老图片存放的路径
-                string imgUrl = Server.MapPath("/images/loginCarousel");
-                if (File.Exists(imgUrl + "//" + imgName))
+                string imgFolder = Server.MapPath("/images/loginCarousel");
+                if (File.Exists(imgFolder + "//" + imgName))
                 {
                     //删除图片(先把该图片从指定的目录下删除)
-                    File.Delete(imgUrl + "//" + imgName);
+                    File.Delete(imgFolder + "//" + imgName);
 
                 }
 
