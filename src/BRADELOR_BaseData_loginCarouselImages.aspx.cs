@@ -140,7 +140,7 @@ public partial class BRADELOR_BaseData_loginCarouselImages : System.Web.UI.Page
 
                         //修改数据表中的路径
                         sqlHelper sqhelper = new sqlHelper(
-                            System.Configuration.ConfigurationManager.ConnectionStrings["SysBase"].ConnectionString);
+                            ConfigurationManager.ConnectionStrings["SysBase"].ConnectionString);
                         string sql1 = "update SysParam set " + sLoginImage + "='" + fileName.Replace("'", "''") + "'";
                         sqhelper.commExec(sql1);
 
@@ -195,7 +195,7 @@ public partial class BRADELOR_BaseData_loginCarouselImages : System.Web.UI.Page
         }
 
         sqlHelper sqhelper = new sqlHelper(
-            System.Configuration.ConfigurationManager.ConnectionStrings["SysBase"].ConnectionString);
+            ConfigurationManager.ConnectionStrings["SysBase"].ConnectionString);
         try
         {
             //获取要删除的老图片名
